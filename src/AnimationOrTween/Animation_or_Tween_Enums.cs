@@ -1,0 +1,9 @@
+namespace AnimationOrTween
+{
+/// <summary>
+/// Signed values let the direction act as a sign; Toggle is zero.
+/// </summary>
+public enum Direction { Reverse = -1, Toggle = 0, Forward = 1, }
+public enum EnableCondition { DoNothing = 0, EnableThenPlay = 1, IgnoreDisabledState = 2, }
+public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1, }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class Room : MonoBehaviour
+{	
+	/// <summary>
+	/// Assigns the room on entry and clears it on exit, so overlapping rooms can leave it null.
+	/// </summary>
+	private void OnTriggerEnter(Collider other) {
+		CrewMover man = other.GetComponent<CrewMover>();
+		if(man != null) {
+			man.CurrentRoom = this;
+		}
+	}
+	
+	private void OnTriggerExit(Collider other) {
+		CrewMover man = other.GetComponent<CrewMover>();
+		if(man != null) {
+			man.CurrentRoom = null;
+		}
+	}
+}
