@@ -316,9 +316,10 @@ public class GameTests
 		LoadMainHeld();
 		UVAnimation exhaust = Find<UVAnimation>("Exhaust");
 		exhaust.offset = 0.5f;
+		exhaust.scrollSpeed = 2;
 		Run(0.2f);
-		Assert.Equal(0.5f + 0.2f * exhaust.scrollSpeed, exhaust.renderer.material.GetTextureOffset("_MainTex").y, 3);
-		Run(0.4f);
+		Assert.Equal(0.9f, exhaust.renderer.material.GetTextureOffset("_MainTex").y, 3);
+		Run(0.1f);
 		Assert.Equal(0.1f, exhaust.renderer.material.GetTextureOffset("_MainTex").y, 3);
 	}
 }
