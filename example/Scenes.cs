@@ -100,7 +100,7 @@ public static class Scenes
 		ship.reenter = new AudioClip("reenter");
 		ship.StarDestLabel = Label("Jumps Left", "20");
 		ship.NextJumpLabel = Label("Next Jump", "0:10");
-		ship.RemaingCrewCount = Label("Crew Count", "");
+		ship.RemaingCrewCount = Label("Crew Count", CrewNames.Length.ToString());
 		ship.ShipDoorProgressSprite = Progress("Door Control", rooms[2]);
 		ship.ShipBigGateProgressSprite = Progress("Gate Control", gateObj);
 		ship.ShipEngineProgressSprite = Progress("Engine Control", rooms[7]);

@@ -159,6 +159,8 @@ public class GameTests
 		Assert.False(door.Locked);
 		Ship.ShipDoorControl = 100;
 		door.ToggleDoor();
+		Door other = Find<Door>("Door 7");
+		other.ToggleDoor();
 
 		CrewMover cleo = Find<CrewMover>("Cleo");
 		cleo.WalktoPostion(GameObject.Find("BigGateStore").transform.position);
@@ -170,6 +172,7 @@ public class GameTests
 		Assert.Equal("I'm resetting the door system.", cleo.SpeechBubble.Label.text);
 		Host.Step();
 		Assert.False(door.Locked);
+		Assert.False(other.Locked);
 	}
 
 	[Fact]
