@@ -98,7 +98,7 @@ public class GameTests
 		dead.isDead = true;
 		dead.DeadMoveSpeed = 0;
 		Run(1.1f);
-		Assert.True(walker.Walking);
+		Assert.True(walker.Sensor.NextUpdate > DateTime.Now);
 		Assert.False(dead.Walking);
 		Vector3 target = walker.targetPosition;
 		Assert.Contains(Brain.Rooms, r => r.transform.position == target);
