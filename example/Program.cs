@@ -32,7 +32,11 @@ for (string line; (line = Console.ReadLine()) != null;) {
 	if (w[0] == "quit") break;
 	if (w[0] == "wait" && float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) Wait(seconds);
 	else if (target == null) Console.WriteLine(Help);
-	else if (GameObject.Find(target) is GameObject g && g != null) g.SendMessage(message);
+	else if (GameObject.Find(target) is GameObject g) {
+		// A click is taken within a frame, as Unity reads input, so the frame runs on after it.
+		g.SendMessage(message);
+		Host.Step();
+	}
 	else Console.WriteLine("There is no " + target + " here.");
 }
 

@@ -271,9 +271,10 @@ namespace UnityEngine
 	{
 		public Vector3 position;
 		public Vector3 localScale = Vector3.one;
-		public Vector3 forward;
 		public Transform parent;
-		public void LookAt(Vector3 worldPosition) => forward = (worldPosition - position).normalized;
+
+		// Nothing is drawn, so which way an object faces changes nothing.
+		public void LookAt(Vector3 worldPosition) { }
 	}
 
 	public class Behaviour : Component
