@@ -35,7 +35,7 @@ public class BabbleGenerator : MonoBehaviour {
 	}
 	private string CreatePastTenseVerb()
 	{
-		string verb = mVerbs[Random.Range(0,mVerbs.Length)];
+		string verb = mVerbs[Random.Range(0,mVerbs.Length)].Trim();
 		// For example, "carry" becomes "carried", "store" becomes "stored" and "vent" becomes
 		// "vented".
 		if(verb.Trim().EndsWith("y"))

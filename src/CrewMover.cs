@@ -124,7 +124,7 @@ public class CrewMover : MonoBehaviour
 	
 	public void RemoveCrewMember()
 	{
-		Destroy(SpeechBubble);
+		Destroy(SpeechBubble.gameObject);
 		Destroy (gameObject);
 	}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 public class Room : MonoBehaviour
 {	
 	/// <summary>
-	/// Assigns the room on entry and clears it on exit, so overlapping rooms can leave it null.
+	/// Assigns the room on entry and clears it on exit, unless another room was entered meanwhile.
 	/// </summary>
 	private void OnTriggerEnter(Collider other) {
 		CrewMover man = other.GetComponent<CrewMover>();
@@ -14,7 +14,7 @@ public class Room : MonoBehaviour
 	
 	private void OnTriggerExit(Collider other) {
 		CrewMover man = other.GetComponent<CrewMover>();
-		if(man != null) {
+		if(man != null && man.CurrentRoom == this) {
 			man.CurrentRoom = null;
 		}
 	}

@@ -263,7 +263,12 @@ public class GameTests
 		LoadMainHeld();
 		WashRoom wash = Find<WashRoom>("Washroom Tank");
 		Door door = Find<Door>("Door 1");
-		CrewMover ben = Find<CrewMover>("Ben");
+		CrewMover ben = Find<CrewMover>("Ben"), anna = Find<CrewMover>("Anna");
+		// With the washroom's trigger over the bridge's, Anna enters the washroom before she leaves the bridge.
+		GameObject room = GameObject.Find("Washroom");
+		room.GetComponent<Collider>().size = new Vector3(8, 2, 3);
+		anna.WalktoPostion(room.transform.position);
+		Assert.True(RunUntil(() => !anna.Walking, 10));
 		Ship.ShipWaschRoomContol = 100;
 		door.OpenDoor();
 		wash.FillRoomWithWater();
@@ -278,6 +283,7 @@ public class GameTests
 		Assert.True(door.Locked);
 		Run(2.1f);
 		Assert.True(ben.isDead);
+		Assert.True(anna.isDead);
 		Run(3);
 		Assert.False(door.Locked);
 		Assert.True(ben.transform.position.y < 0);
