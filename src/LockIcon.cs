@@ -14,7 +14,7 @@ public class LockIcon : MonoBehaviour {
 		GUICam = NGUITools.FindCameraForLayer(12);
 		WorldCam = GameObject.Find("Main Camera").camera;
 		if(locked){
-			transform.localScale = new Vector3(1, 1, 1);
+			transform.localScale = Vector3.one;
 		}
 	}
 	

@@ -55,13 +55,13 @@ public class UVStars : MonoBehaviour {
 		while(true) {
 			if(targetSpeed > currentSpeed) {
 				// Changes at 0.1 per second, so 0.2 to 0.4 takes about 2 seconds.
-				currentSpeed += 0.1f * Time.deltaTime;
+				currentSpeed += speedChangeFactor * Time.deltaTime;
 				if(currentSpeed >= targetSpeed) {
 					currentSpeed = targetSpeed;
 					yield break;
 				}
 			} else {
-				currentSpeed -= 0.1f * Time.deltaTime;
+				currentSpeed -= speedChangeFactor * Time.deltaTime;
 				if(currentSpeed <= targetSpeed) {
 					currentSpeed = targetSpeed;
 					yield break;
@@ -76,13 +76,13 @@ public class UVStars : MonoBehaviour {
 		while(true) {
 			if(targetTiling > currentTiling) {
 				// At 10 per second, tiling 10 to 0.1 takes about 1 second.
-				currentTiling += 10f * Time.deltaTime;
+				currentTiling += tilingChangeFactor * Time.deltaTime;
 				if(currentTiling >= targetTiling) {
 					currentTiling = targetTiling;
 					yield break;
 				}
 			} else {
-				currentTiling -= 10f * Time.deltaTime;
+				currentTiling -= tilingChangeFactor * Time.deltaTime;
 				if(currentTiling <= targetTiling) {
 					currentTiling = targetTiling;
 					yield break;
