@@ -59,7 +59,7 @@ public class CrewMover : MonoBehaviour
 		speed = StartSpeed;
 		// The path arrives later through OnPathComplete, so the old path keeps driving movement
 		// until then.
-		Path p = seeker.StartPath (transform.position,pos, OnPathComplete);
+		seeker.StartPath (transform.position,pos, OnPathComplete);
 		// Any walk order clears the store reset flag, so SendCrewToResetJob must set it after
 		// calling this.
 		isOnStoreRestMission = false;
@@ -73,7 +73,7 @@ public class CrewMover : MonoBehaviour
 		if( isDead) {
 			return;
 		}
-		Path p = seeker.StartPath (transform.position,targetPosition, OnPathComplete);
+		seeker.StartPath (transform.position,targetPosition, OnPathComplete);
 		animation.Play("walk");
 		speed = StartSpeed;
 	}
