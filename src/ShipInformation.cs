@@ -87,7 +87,7 @@ public class ShipInformation : MonoBehaviour
 		TimeSpan JumpSpan = NextJump-DateTime.Now;
 		NextJumpLabel.text = JumpSpan.Minutes+":"+JumpSpan.Seconds.ToString("00");
 
-		RemaingCrewCount.text = string.Empty+MasterBrain.instance.CrewMembers.Count;
+		RemaingCrewCount.text = MasterBrain.instance.CrewMembers.Count.ToString();
 		// Each screen only activates if the other is not showing, so the first outcome wins.
 		if(MasterBrain.instance.CrewMembers.Count <= 0 && !LoserScreen.activeSelf) {
 			WinScreen.SetActive(true);
